@@ -5,23 +5,10 @@ using System.Linq;
 
 using Build.ViewModel;
 
-using Build.Common.PropertyClasses.Project.DataClasses;
 using Build.Common.PropertyClasses.Project.Kinetics;
-using Build.Common.PropertyClasses.Project.InteractionClasses;
-using Build.Common.PropertyClasses.Project.InteractionsDataClasses;
 using Build.Common.PropertyClasses.Project;
-using Build.Common.PropertyClasses.Project.KineticsFit;
-using Build.common;
 using Build.Common;
-using Build.Common.FittingBase;
-using Telerik.Charting;
 using System.Windows;
-using Build.Common.PropertyClasses.Project.DataClasses.Scores;
-using Build.Common.PropertyClasses.Project.DataClasses.Consurf;
-using Build.Common.Tools;
-using Build.Wrapper.Common.Wrapper.Interface;
-using Build.Wrapper.Common.MonteCarlo;
-using Build.Common.Parser;
 
 using System.Globalization;
 
