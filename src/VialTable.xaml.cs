@@ -121,6 +121,9 @@ namespace Build.Pages
                         MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation) + Convert.ToDouble(item[i].TimeAssociation)).ToString("0.#####", CultureInfo.InvariantCulture);
                         MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation =
                             Math.Round(Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation), ControlDecimalNumber(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation)).ToString("0.#####", CultureInfo.InvariantCulture);
+                        MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation) + Convert.ToDouble(item[i].TimeDissociation)).ToString("0.#####", CultureInfo.InvariantCulture);
+                        MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation =
+                            Math.Round(Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation), ControlDecimalNumber(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation)).ToString("0.#####", CultureInfo.InvariantCulture);
                     }
                     MainViewModel.VMProject.ProjectSelection.SelectedAssay.AosTotal = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.AosTotal) + Convert.ToDouble(item[i].Aos)).ToString("0.0E+00", CultureInfo.InvariantCulture);
                     MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal) + Convert.ToDouble(item[i].Mass)).ToString("0.0E+00", CultureInfo.InvariantCulture);

@@ -95,8 +95,8 @@ namespace Build.Pages.Properties
         /// </summary>
         private void OnMouseLeftButtonUp(object sender, MouseButtonEventArgs mouseButtonEventArgs)
         {
-            // The pending flag and both manual-calc flags are cleared only inside the inner
-            // branch. If a preset was matched, they stay as the slider handler left them.
+            // The pending flag and both manual-calc flags are cleared after the inner branch,
+            // whether or not a preset was matched.
             if (kdChanged)
             {
                 // This must run before the Update flag is read, because it is what sets that flag.
@@ -110,10 +110,10 @@ namespace Build.Pages.Properties
                     MainViewModel.VMProject.CmdFillVialsTitration.Execute("");
                     UndoZoom(LigandsTimeChart);
                     UndoZoom(LigandsConcentrationChart);
-                    kdChanged = false;
-                    MainViewModel.VMProject.ProjectSelection.SelectedKineticAssay.IsManualCalc = false;
-                    MainViewModel.VMProject.ProjectSelection.SelectedKineticAssay.IsManualCalc2 = false;
                 }
+                kdChanged = false;
+                MainViewModel.VMProject.ProjectSelection.SelectedKineticAssay.IsManualCalc = false;
+                MainViewModel.VMProject.ProjectSelection.SelectedKineticAssay.IsManualCalc2 = false;
             }
             // Same sequence as for Kd, gated on the Kon update flag.
             if (konChanged)
@@ -126,10 +126,10 @@ namespace Build.Pages.Properties
                     MainViewModel.VMProject.CmdFillVialsTitration.Execute("");
                     UndoZoom(LigandsTimeChart);
                     UndoZoom(LigandsConcentrationChart);
-                    konChanged = false;
-                    MainViewModel.VMProject.ProjectSelection.SelectedKineticAssay.IsManualCalc = false;
-                    MainViewModel.VMProject.ProjectSelection.SelectedKineticAssay.IsManualCalc2 = false;
                 }
+                konChanged = false;
+                MainViewModel.VMProject.ProjectSelection.SelectedKineticAssay.IsManualCalc = false;
+                MainViewModel.VMProject.ProjectSelection.SelectedKineticAssay.IsManualCalc2 = false;
             }
             // Same sequence as for Kd, gated on the Koff update flag.
             if (koffChanged)
@@ -142,10 +142,10 @@ namespace Build.Pages.Properties
                     MainViewModel.VMProject.CmdFillVialsTitration.Execute("");
                     UndoZoom(LigandsTimeChart);
                     UndoZoom(LigandsConcentrationChart);
-                    koffChanged = false;
-                    MainViewModel.VMProject.ProjectSelection.SelectedKineticAssay.IsManualCalc = false;
-                    MainViewModel.VMProject.ProjectSelection.SelectedKineticAssay.IsManualCalc2 = false;
                 }
+                koffChanged = false;
+                MainViewModel.VMProject.ProjectSelection.SelectedKineticAssay.IsManualCalc = false;
+                MainViewModel.VMProject.ProjectSelection.SelectedKineticAssay.IsManualCalc2 = false;
             }
         }
         /// <summary>
