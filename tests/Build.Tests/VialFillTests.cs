@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using Build.Common.PropertyClasses.Project;
 using Build.Common.PropertyClasses.Project.Kinetics;
 using Xunit;
 
@@ -12,8 +13,8 @@ namespace Build.Tests
     public class VialFillTests : ViewModelTest
     {
         [Theory]
-        [InlineData("Time (s)", "12.4", "17.75", "37.2")]
-        [InlineData("Time (min)", "12", "18", "36")]
+        [InlineData("Time (s)", "12.4", "17.75", "3.72")]
+        [InlineData("Time (min)", "12", "18", "4")]
         public void FillVialsKinetics_MinutesAreWholeNumbers(string timeString, string timeAssociation, string timeDissociation, string volume)
         {
             // A plot as ConverterTimeAxis leaves it: association up to 12.4, dissociation to 30.15.
@@ -22,7 +23,7 @@ namespace Build.Tests
             plot.LigantsTimeListDis.AddRange(new[] { new LigandsTimePoint { Time = 12.4 }, new LigandsTimePoint { Time = 30.15 } });
             Kinetic.LigandsTimePlots = new ObservableCollection<LigandsTimePlot> { plot };
             Kinetic.TimeString = timeString;
-            SelectedAssay.SelectedPumpRate = "3";
+            SelectedAssay.SelectedPumpRate = "0.3";
 
             VM.CmdFillVialsKinetics.Execute("");
 
@@ -69,7 +70,7 @@ namespace Build.Tests
             VM.CmdFillVialsKinetics.Execute("");
             VM.CmdFillVialsTitration.Execute("");
 
-            var rows = new List<Build.Common.PropertyClasses.Project.VialParametersItem>(SelectedAssay.VialParameters);
+            var rows = new List<VialParametersItem>(SelectedAssay.VialParameters);
             rows.AddRange(SelectedAssay.VialParameters2);
             Assert.Equal(17, rows.Count);
             Assert.All(rows, row => Assert.True(string.IsNullOrEmpty(row.Volume + row.Aos + row.Mass)));
