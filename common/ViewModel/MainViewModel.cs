@@ -232,11 +232,11 @@ namespace Build.ViewModel
                     TimeAssociation = timeAssociation.ToString(timeFormat, CultureInfo.InvariantCulture),
                     TimeDissociation = (plot.LigantsTimeListDis.Last().Time - timeAssociation).ToString(timeFormat, CultureInfo.InvariantCulture)
                 };
-                timeTotalAssociation += Parse(row.TimeAssociation);
+                double time = Parse(row.TimeAssociation);
+                timeTotalAssociation += time;
                 timeTotalDissociation += Parse(row.TimeDissociation);
                 if (amounts)
                 {
-                    double time = Parse(row.TimeAssociation);
                     row.Volume = (time * pumpRate).ToString(minutes || time > 60 ? "0" : "0.#####", CultureInfo.InvariantCulture);
                     SetAmounts(row, molecularWeight);
                     aosTotal += Parse(row.Aos);
