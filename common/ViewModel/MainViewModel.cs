@@ -54,56 +54,64 @@ namespace Build.ViewModel
         public ICommand CmdRecalculateAffinityConstatsAndTimePlots { get; }
 
         /// <summary>
-        /// Works out the concentrations of both series, the typed ones or the automatic ones
-        /// around Kd, then the binding curve over time of each kinetic concentration and the
-        /// equilibrium point of each titration concentration. A typed range with a bad field only
-        /// sets the warnings and leaves its plot as it was.
+        /// Works out the concentrations of both series, then the binding curve over time of each
+        /// kinetic concentration and the equilibrium point of each titration concentration. As
+        /// ConverterTimeAxis expects: in automatic mode a series takes the automatic range around
+        /// Kd; in manual mode it takes the typed range only while its IsManualCalc flag is raised,
+        /// and otherwise its plot and warnings stay as they are. A typed range with a bad field
+        /// only sets the warnings and leaves its plot as it was.
         /// </summary>
         private void CalculateLigandsTimePlots(object parameter)
         {
             KineticAssay assay = ProjectSelection.SelectedKineticAssay;
 
-            string[] warnings = { "", "", "" };
-            List<double> concentrations;
-            if (!assay.IsAuto || assay.IsManualCalc)
+            if (assay.IsAuto || assay.IsManualCalc)
             {
-                concentrations = TypedConcentrations(assay.CHigh, assay.CLow, assay.CPoints, warnings);
-            }
-            else
-            {
-                concentrations = AutomaticConcentrations(assay.Kd, assay.ConcentrationSpacing, assay.CPoints, 5);
-                assay.CHigh = concentrations.Last().ToString("0.00E+00", CultureInfo.InvariantCulture);
-                assay.CLow = concentrations.First().ToString("0.00E+00", CultureInfo.InvariantCulture);
-                assay.CPoints = concentrations.Count.ToString(CultureInfo.InvariantCulture);
-            }
-            assay.CHighWarning = warnings[0];
-            assay.CLowWarning = warnings[1];
-            assay.CPointsWarning = warnings[2];
-            if (concentrations != null)
-            {
-                assay.LigandsTimePlots = LigandsTimePlots(assay, concentrations);
+                string[] warnings = { "", "", "" };
+                List<double> concentrations;
+                if (!assay.IsAuto)
+                {
+                    concentrations = TypedConcentrations(assay.CHigh, assay.CLow, assay.CPoints, warnings);
+                }
+                else
+                {
+                    concentrations = AutomaticConcentrations(assay.Kd, assay.ConcentrationSpacing, assay.CPoints, 5);
+                    assay.CHigh = concentrations.Last().ToString("0.00E+00", CultureInfo.InvariantCulture);
+                    assay.CLow = concentrations.First().ToString("0.00E+00", CultureInfo.InvariantCulture);
+                    assay.CPoints = concentrations.Count.ToString(CultureInfo.InvariantCulture);
+                }
+                assay.CHighWarning = warnings[0];
+                assay.CLowWarning = warnings[1];
+                assay.CPointsWarning = warnings[2];
+                if (concentrations != null)
+                {
+                    assay.LigandsTimePlots = LigandsTimePlots(assay, concentrations);
+                }
             }
 
-            string[] warnings2 = { "", "", "" };
-            List<double> concentrations2;
-            if (!assay.IsAuto || assay.IsManualCalc2)
+            if (assay.IsAuto || assay.IsManualCalc2)
             {
-                concentrations2 = TypedConcentrations(assay.CHigh2, assay.CLow2, assay.CPoints2, warnings2);
-            }
-            else
-            {
-                concentrations2 = AutomaticConcentrations(assay.Kd, assay.ConcentrationSpacing2, assay.CPoints2, 12);
-                assay.CHigh2 = concentrations2.Last().ToString("0.00E+00", CultureInfo.InvariantCulture);
-                assay.CLow2 = concentrations2.First().ToString("0.00E+00", CultureInfo.InvariantCulture);
-                assay.CPoints2 = concentrations2.Count.ToString(CultureInfo.InvariantCulture);
-            }
-            assay.CHighWarning2 = warnings2[0];
-            assay.CLowWarning2 = warnings2[1];
-            assay.CPointsWarning2 = warnings2[2];
-            if (concentrations2 != null)
-            {
-                assay.LigandsConcentrationPlot = new ObservableCollection<LigandsConcentrationPoint>(
-                    concentrations2.Select(c => new LigandsConcentrationPoint { Concentration = c, Ligands = c / (c + assay.Kd) }));
+                string[] warnings2 = { "", "", "" };
+                List<double> concentrations2;
+                if (!assay.IsAuto)
+                {
+                    concentrations2 = TypedConcentrations(assay.CHigh2, assay.CLow2, assay.CPoints2, warnings2);
+                }
+                else
+                {
+                    concentrations2 = AutomaticConcentrations(assay.Kd, assay.ConcentrationSpacing2, assay.CPoints2, 12);
+                    assay.CHigh2 = concentrations2.Last().ToString("0.00E+00", CultureInfo.InvariantCulture);
+                    assay.CLow2 = concentrations2.First().ToString("0.00E+00", CultureInfo.InvariantCulture);
+                    assay.CPoints2 = concentrations2.Count.ToString(CultureInfo.InvariantCulture);
+                }
+                assay.CHighWarning2 = warnings2[0];
+                assay.CLowWarning2 = warnings2[1];
+                assay.CPointsWarning2 = warnings2[2];
+                if (concentrations2 != null)
+                {
+                    assay.LigandsConcentrationPlot = new ObservableCollection<LigandsConcentrationPoint>(
+                        concentrations2.Select(c => new LigandsConcentrationPoint { Concentration = c, Ligands = c / (c + assay.Kd) }));
+                }
             }
         }
 

@@ -4,23 +4,26 @@ using Xunit;
 namespace Build.Tests
 {
     /// <summary>
-    /// The choice between the typed and the automatic concentration ranges, and the warnings of a
-    /// typed range that fails.
+    /// The choice between the automatic range, the typed range and no new plot, and the warnings
+    /// of a typed range that fails.
     /// </summary>
     public class PlotCalculationTests : ViewModelTest
     {
         [Theory]
-        [InlineData(false, false, false, true, true)]
-        [InlineData(true, true, false, true, false)]
-        [InlineData(true, false, true, false, true)]
-        public void CalculateLigandsTimePlots_TypedRangeOnlyWhenManual(bool isAuto, bool isManualCalc, bool isManualCalc2, bool kineticsTyped, bool titrationTyped)
+        [InlineData(true, true, false, "automatic", "automatic")]
+        [InlineData(false, true, false, "typed", "kept")]
+        [InlineData(false, false, true, "kept", "typed")]
+        public void CalculateLigandsTimePlots_AutomaticInAutoMode_TypedOnlyWhileManualCalc(bool isAuto, bool isManualCalc, bool isManualCalc2, string kinetics, string titration)
         {
+            var timePlots = Kinetic.LigandsTimePlots;
+            var concentrationPlot = Kinetic.LigandsConcentrationPlot;
             Kinetic.CHigh = "1E-08";
             Kinetic.CLow = "1E-10";
             Kinetic.CPoints = "3";
             Kinetic.CHigh2 = "1E-07";
             Kinetic.CLow2 = "1E-09";
             Kinetic.CPoints2 = "3";
+            Kinetic.CHighWarning = Kinetic.CHighWarning2 = "old";
             Kinetic.IsAuto = isAuto;
             Kinetic.IsManualCalc = isManualCalc;
             Kinetic.IsManualCalc2 = isManualCalc2;
@@ -28,13 +31,29 @@ namespace Build.Tests
             VM.CmdCalculateLigandsTimePlots.Execute("");
 
             // Typed: evenly on a log scale. Automatic: three points around Kd, spaced by 3 and 2,
-            // written back as the range.
-            Assert.Equal(kineticsTyped ? new[] { 1E-10, 1E-09, 1E-08 } : new[] { 1.25E-09 / 3, 1.25E-09, 3.75E-09 },
-                Kinetic.LigandsTimePlots.Select(p => p.Concentration), new NearComparer());
-            Assert.Equal(kineticsTyped ? "1E-08" : "3.75E-09", Kinetic.CHigh);
-            Assert.Equal(titrationTyped ? new[] { 1E-09, 1E-08, 1E-07 } : new[] { 6.25E-10, 1.25E-09, 2.5E-09 },
-                Kinetic.LigandsConcentrationPlot.Select(p => p.Concentration), new NearComparer());
-            Assert.Equal(titrationTyped ? "1E-09" : "6.25E-10", Kinetic.CLow2);
+            // written back as the range. Kept: the plot and its warnings stay as they were.
+            if (kinetics == "kept")
+            {
+                Assert.Same(timePlots, Kinetic.LigandsTimePlots);
+            }
+            else
+            {
+                Assert.Equal(kinetics == "typed" ? new[] { 1E-10, 1E-09, 1E-08 } : new[] { 1.25E-09 / 3, 1.25E-09, 3.75E-09 },
+                    Kinetic.LigandsTimePlots.Select(p => p.Concentration), new NearComparer());
+            }
+            Assert.Equal(kinetics == "automatic" ? "3.75E-09" : "1E-08", Kinetic.CHigh);
+            Assert.Equal(kinetics == "kept" ? "old" : "", Kinetic.CHighWarning);
+            if (titration == "kept")
+            {
+                Assert.Same(concentrationPlot, Kinetic.LigandsConcentrationPlot);
+            }
+            else
+            {
+                Assert.Equal(titration == "typed" ? new[] { 1E-09, 1E-08, 1E-07 } : new[] { 6.25E-10, 1.25E-09, 2.5E-09 },
+                    Kinetic.LigandsConcentrationPlot.Select(p => p.Concentration), new NearComparer());
+            }
+            Assert.Equal(titration == "automatic" ? "6.25E-10" : "1E-09", Kinetic.CLow2);
+            Assert.Equal(titration == "kept" ? "old" : "", Kinetic.CHighWarning2);
         }
 
         [Theory]
@@ -48,6 +67,7 @@ namespace Build.Tests
             var timePlots = Kinetic.LigandsTimePlots;
             var concentrationPlot = Kinetic.LigandsConcentrationPlot;
             Kinetic.IsAuto = false;
+            Kinetic.IsManualCalc = Kinetic.IsManualCalc2 = true;
             Kinetic.CHigh = Kinetic.CHigh2 = cHigh;
             Kinetic.CLow = Kinetic.CLow2 = cLow;
             Kinetic.CPoints = Kinetic.CPoints2 = cPoints;
