@@ -11,6 +11,7 @@ using Build.Common;
 using System.Windows;
 
 using System.Globalization;
+using System.Runtime.CompilerServices;
 
 namespace Build.Pages.Properties
 {
@@ -21,6 +22,10 @@ namespace Build.Pages.Properties
     /// </summary>
     public class ConverterTimeAxis : IValueConverter
     {
+        // Plot lists whose point times were already rescaled to minutes. The points are shared
+        // with the view model, so a later run on the same list must not divide them again.
+        private static readonly ConditionalWeakTable<ObservableCollection<LigandsTimePlot>, object> rescaledToMinutes = new ConditionalWeakTable<ObservableCollection<LigandsTimePlot>, object>();
+
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             if (value == null)
@@ -39,9 +44,10 @@ namespace Build.Pages.Properties
             KineticAssay kineticAssay = MainViewModel.VMProject.ProjectSelection.SelectedKineticAssay;
 
             // The axis is only recomputed for automatic scaling, or for manual calculation, when
-            // data is present. Otherwise the copy is returned unchanged.
-            if ((kineticAssay.IsAuto && oldCollection.Any()) ||
-                (!kineticAssay.IsAuto && kineticAssay.IsManualCalc && oldCollection.Any()))
+            // data is present and its times are not yet in minutes. Otherwise the copy is
+            // returned unchanged.
+            if (((kineticAssay.IsAuto && oldCollection.Any()) ||
+                (!kineticAssay.IsAuto && kineticAssay.IsManualCalc && oldCollection.Any())) && !rescaledToMinutes.TryGetValue(oldCollection, out _))
             {
                 // The span is taken from the last dissociation point of the first plot, so that
                 // list must not be empty.
@@ -50,7 +56,7 @@ namespace Build.Pages.Properties
                 int ticks = 0;
                 int stepSize = 10;
 
-                if(max < 600 && max > 1)
+                if(max < 600 && max >= 1)
                 {
                     ticks = (int)(max / stepSize);
                     // Widens the step by 10 until at most 20 ticks remain; 300 s gives step 20 and
@@ -71,7 +77,7 @@ namespace Build.Pages.Properties
                         stepSize = 5;
                         ticks = 5;
                     }
-                    else if(ticks <= 5 && max < 5)
+                    else if(ticks <= 5 && max <= 5)
                     {
                         stepSize = 1;
                         ticks = 5;
@@ -154,6 +160,7 @@ namespace Build.Pages.Properties
                         for (int a = 0; a < collection[i].LigantsTimeListDis.Count; a++)
                             collection[i].LigantsTimeListDis[a].Time /= 60;
                     }
+                    rescaledToMinutes.Add(oldCollection, null);
 
 
                 }
