@@ -65,12 +65,12 @@ namespace Build.Pages
             double volumeDouble;
             double molecularWeight;
             // Nothing is recalculated unless the selected vial's concentration and volume and the
-            // assay's molecular weight all parse with the current culture. If any of them fails,
+            // assay's molecular weight all parse with the invariant culture. If any of them fails,
             // every total is left as it was.
             if (MainViewModel.VMProject.ProjectSelection.SelectedAssay.SelectedVialParameters != null &&
-                Double.TryParse(MainViewModel.VMProject.ProjectSelection.SelectedAssay.SelectedVialParameters.Concentration, out concDouble) &&
-                Double.TryParse(MainViewModel.VMProject.ProjectSelection.SelectedAssay.SelectedVialParameters.Volume, out volumeDouble) &&
-                Double.TryParse(MainViewModel.VMProject.ProjectSelection.SelectedAssay.MolecularWeight, out molecularWeight) == true)
+                Double.TryParse(MainViewModel.VMProject.ProjectSelection.SelectedAssay.SelectedVialParameters.Concentration, CultureInfo.InvariantCulture, out concDouble) &&
+                Double.TryParse(MainViewModel.VMProject.ProjectSelection.SelectedAssay.SelectedVialParameters.Volume, CultureInfo.InvariantCulture, out volumeDouble) &&
+                Double.TryParse(MainViewModel.VMProject.ProjectSelection.SelectedAssay.MolecularWeight, CultureInfo.InvariantCulture, out molecularWeight) == true)
             {
                 // Aos is concentration × volume / 1,000,000, so 10 and 50 give 5.0E-04. The
                 // "0.0E+00" format keeps two significant digits.
@@ -98,35 +98,35 @@ namespace Build.Pages
                     // ControlDecimalNumber. TimeTotal was set to "0" above and is only rewritten
                     // after the loop.
                     if (MainViewModel.VMProject.ProjectSelection.SelectedKineticAssay.TimeString.Contains("min") ||
-                        !MainViewModel.VMProject.ProjectSelection.SelectedKineticAssay.TimeString.Contains("min") && Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotal)/60 > 1)
+                        !MainViewModel.VMProject.ProjectSelection.SelectedKineticAssay.TimeString.Contains("min") && Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotal, CultureInfo.InvariantCulture)/60 > 1)
                     {
-                        MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation) + Convert.ToDouble(item[i].TimeAssociation)).ToString("0", CultureInfo.InvariantCulture);
-                        MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation) + Convert.ToDouble(item[i].TimeDissociation)).ToString("0", CultureInfo.InvariantCulture);               
+                        MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation, CultureInfo.InvariantCulture) + Convert.ToDouble(item[i].TimeAssociation, CultureInfo.InvariantCulture)).ToString("0", CultureInfo.InvariantCulture);
+                        MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation, CultureInfo.InvariantCulture) + Convert.ToDouble(item[i].TimeDissociation, CultureInfo.InvariantCulture)).ToString("0", CultureInfo.InvariantCulture);               
                     }
                     else
                     {
                         // VolumeTotal is not a sum. It is the volume of the vial with the highest
                         // concentration, and on a tie First takes the earliest of those vials in
                         // list order.
-                        var maxConc = item.Max(x => Convert.ToDouble(x.Concentration));
+                        var maxConc = item.Max(x => Convert.ToDouble(x.Concentration, CultureInfo.InvariantCulture));
                         MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal =
                             Convert.ToDouble(
                                 item.Where(y => Convert.ToDouble(y.Concentration) == maxConc).Select(x => x.Volume)
-                                    .First()).ToString("0.#####", CultureInfo.InvariantCulture);
+                                    .First(), CultureInfo.InvariantCulture).ToString("0.#####", CultureInfo.InvariantCulture);
                         // Rounds at the position of the first non-zero decimal. "2.0047" becomes
                         // 2.005 and "3.27" becomes 3.3.
                         MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal =
-                            Math.Round(Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal), ControlDecimalNumber(MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal)).ToString("0.#####", CultureInfo.InvariantCulture);
+                            Math.Round(Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal, CultureInfo.InvariantCulture), ControlDecimalNumber(MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal)).ToString("0.#####", CultureInfo.InvariantCulture);
 
-                        MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation) + Convert.ToDouble(item[i].TimeAssociation)).ToString("0.#####", CultureInfo.InvariantCulture);
+                        MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation, CultureInfo.InvariantCulture) + Convert.ToDouble(item[i].TimeAssociation, CultureInfo.InvariantCulture)).ToString("0.#####", CultureInfo.InvariantCulture);
                         MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation =
-                            Math.Round(Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation), ControlDecimalNumber(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation)).ToString("0.#####", CultureInfo.InvariantCulture);
-                        MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation) + Convert.ToDouble(item[i].TimeDissociation)).ToString("0.#####", CultureInfo.InvariantCulture);
+                            Math.Round(Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation, CultureInfo.InvariantCulture), ControlDecimalNumber(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation)).ToString("0.#####", CultureInfo.InvariantCulture);
+                        MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation, CultureInfo.InvariantCulture) + Convert.ToDouble(item[i].TimeDissociation, CultureInfo.InvariantCulture)).ToString("0.#####", CultureInfo.InvariantCulture);
                         MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation =
-                            Math.Round(Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation), ControlDecimalNumber(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation)).ToString("0.#####", CultureInfo.InvariantCulture);
+                            Math.Round(Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation, CultureInfo.InvariantCulture), ControlDecimalNumber(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation)).ToString("0.#####", CultureInfo.InvariantCulture);
                     }
-                    MainViewModel.VMProject.ProjectSelection.SelectedAssay.AosTotal = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.AosTotal) + Convert.ToDouble(item[i].Aos)).ToString("0.0E+00", CultureInfo.InvariantCulture);
-                    MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal) + Convert.ToDouble(item[i].Mass)).ToString("0.0E+00", CultureInfo.InvariantCulture);
+                    MainViewModel.VMProject.ProjectSelection.SelectedAssay.AosTotal = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.AosTotal, CultureInfo.InvariantCulture) + Convert.ToDouble(item[i].Aos, CultureInfo.InvariantCulture)).ToString("0.0E+00", CultureInfo.InvariantCulture);
+                    MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal, CultureInfo.InvariantCulture) + Convert.ToDouble(item[i].Mass, CultureInfo.InvariantCulture)).ToString("0.0E+00", CultureInfo.InvariantCulture);
                 }
 
                 // Guards the Max calls below, which throw InvalidOperationException on an empty
@@ -134,32 +134,32 @@ namespace Build.Pages
                 if (item.Count > 0)
                 {
                     if (MainViewModel.VMProject.ProjectSelection.SelectedKineticAssay.TimeString.Contains("min") ||
-                        !MainViewModel.VMProject.ProjectSelection.SelectedKineticAssay.TimeString.Contains("min") && Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotal) / 60 > 1)
+                        !MainViewModel.VMProject.ProjectSelection.SelectedKineticAssay.TimeString.Contains("min") && Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotal, CultureInfo.InvariantCulture) / 60 > 1)
                     {
-                        MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotal = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation) +
-                             Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation)).ToString("0", CultureInfo.InvariantCulture);
+                        MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotal = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation, CultureInfo.InvariantCulture) +
+                             Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation, CultureInfo.InvariantCulture)).ToString("0", CultureInfo.InvariantCulture);
 
-                        var maxConc = item.Max(x => Convert.ToDouble(x.Concentration));
+                        var maxConc = item.Max(x => Convert.ToDouble(x.Concentration, CultureInfo.InvariantCulture));
                         MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal =
                             Convert.ToDouble(
                                 item.Where(y => Convert.ToDouble(y.Concentration) == maxConc).Select(x => x.Volume)
-                                    .First()).ToString("0", CultureInfo.InvariantCulture);
+                                    .First(), CultureInfo.InvariantCulture).ToString("0", CultureInfo.InvariantCulture);
                     }
                     else
                     {
                         MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotal =
-                            (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation) +
+                            (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation, CultureInfo.InvariantCulture) +
                              Convert.ToDouble(
-                                 MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation)).ToString(
+                                 MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation, CultureInfo.InvariantCulture)).ToString(
                                      "0.#####", CultureInfo.InvariantCulture);
 
-                        var maxConc = item.Max(x => Convert.ToDouble(x.Concentration));
+                        var maxConc = item.Max(x => Convert.ToDouble(x.Concentration, CultureInfo.InvariantCulture));
                         MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal =
                             Convert.ToDouble(
                                 item.Where(y => Convert.ToDouble(y.Concentration) == maxConc).Select(x => x.Volume)
-                                    .First()).ToString("0.#####", CultureInfo.InvariantCulture);
+                                    .First(), CultureInfo.InvariantCulture).ToString("0.#####", CultureInfo.InvariantCulture);
                         MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal =
-                            Math.Round(Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal), ControlDecimalNumber(MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal)).ToString("0.#####", CultureInfo.InvariantCulture);
+                            Math.Round(Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal, CultureInfo.InvariantCulture), ControlDecimalNumber(MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal)).ToString("0.#####", CultureInfo.InvariantCulture);
                     }
                 }
             }
@@ -175,9 +175,9 @@ namespace Build.Pages
             double volumeDouble;
             double molecularWeight;
             if (MainViewModel.VMProject.ProjectSelection.SelectedAssay.SelectedVialParameters != null &&
-                Double.TryParse(MainViewModel.VMProject.ProjectSelection.SelectedAssay.SelectedVialParameters.Concentration, out concDouble) &&
-                Double.TryParse(MainViewModel.VMProject.ProjectSelection.SelectedAssay.SelectedVialParameters.Volume, out volumeDouble) &&
-                Double.TryParse(MainViewModel.VMProject.ProjectSelection.SelectedAssay.MolecularWeight, out molecularWeight) == true)
+                Double.TryParse(MainViewModel.VMProject.ProjectSelection.SelectedAssay.SelectedVialParameters.Concentration, CultureInfo.InvariantCulture, out concDouble) &&
+                Double.TryParse(MainViewModel.VMProject.ProjectSelection.SelectedAssay.SelectedVialParameters.Volume, CultureInfo.InvariantCulture, out volumeDouble) &&
+                Double.TryParse(MainViewModel.VMProject.ProjectSelection.SelectedAssay.MolecularWeight, CultureInfo.InvariantCulture, out molecularWeight) == true)
             {
                 MainViewModel.VMProject.ProjectSelection.SelectedAssay.SelectedVialParameters.Aos = ((volumeDouble / 1000000) * concDouble).ToString("0.0E+00", CultureInfo.InvariantCulture);
                 // Gives the same values as the concentration handler, using 1000 × 1000 in place
@@ -195,38 +195,38 @@ namespace Build.Pages
                 for (int i = 0; i < item.Count; i++)
                 {
                     if (MainViewModel.VMProject.ProjectSelection.SelectedKineticAssay.TimeString.Contains("min") ||
-                        !MainViewModel.VMProject.ProjectSelection.SelectedKineticAssay.TimeString.Contains("min") && Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotal) / 60 > 1)
+                        !MainViewModel.VMProject.ProjectSelection.SelectedKineticAssay.TimeString.Contains("min") && Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotal, CultureInfo.InvariantCulture) / 60 > 1)
                     {
-                        var maxConc = item.Max(x => Convert.ToDouble(x.Concentration));
+                        var maxConc = item.Max(x => Convert.ToDouble(x.Concentration, CultureInfo.InvariantCulture));
                         MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal =
                             Convert.ToDouble(
                                 item.Where(y => Convert.ToDouble(y.Concentration) == maxConc).Select(x => x.Volume)
-                                    .First()).ToString("0", CultureInfo.InvariantCulture);
+                                    .First(), CultureInfo.InvariantCulture).ToString("0", CultureInfo.InvariantCulture);
 
-                        MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation) + Convert.ToDouble(item[i].TimeAssociation)).ToString("0", CultureInfo.InvariantCulture);
-                        MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation) + Convert.ToDouble(item[i].TimeDissociation)).ToString("0", CultureInfo.InvariantCulture); 
+                        MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation, CultureInfo.InvariantCulture) + Convert.ToDouble(item[i].TimeAssociation, CultureInfo.InvariantCulture)).ToString("0", CultureInfo.InvariantCulture);
+                        MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation, CultureInfo.InvariantCulture) + Convert.ToDouble(item[i].TimeDissociation, CultureInfo.InvariantCulture)).ToString("0", CultureInfo.InvariantCulture); 
                     }
                     else
                     {
-                        var maxConc = item.Max(x => Convert.ToDouble(x.Concentration));
+                        var maxConc = item.Max(x => Convert.ToDouble(x.Concentration, CultureInfo.InvariantCulture));
                         MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal =
                             Convert.ToDouble(
                                 item.Where(y => Convert.ToDouble(y.Concentration) == maxConc).Select(x => x.Volume)
-                                    .First()).ToString("0.#####", CultureInfo.InvariantCulture);
+                                    .First(), CultureInfo.InvariantCulture).ToString("0.#####", CultureInfo.InvariantCulture);
                         MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal =
-                            Math.Round(Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal), ControlDecimalNumber(MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal)).ToString("0.#####", CultureInfo.InvariantCulture);
+                            Math.Round(Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal, CultureInfo.InvariantCulture), ControlDecimalNumber(MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal)).ToString("0.#####", CultureInfo.InvariantCulture);
 
-                        MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation) + Convert.ToDouble(item[i].TimeAssociation)).ToString("0.#####", CultureInfo.InvariantCulture);
+                        MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation, CultureInfo.InvariantCulture) + Convert.ToDouble(item[i].TimeAssociation, CultureInfo.InvariantCulture)).ToString("0.#####", CultureInfo.InvariantCulture);
                         MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation =
-                            Math.Round(Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation), ControlDecimalNumber(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation)).ToString("0.#####", CultureInfo.InvariantCulture);
-                        MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation) + Convert.ToDouble(item[i].TimeDissociation)).ToString("0.#####", CultureInfo.InvariantCulture);
+                            Math.Round(Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation, CultureInfo.InvariantCulture), ControlDecimalNumber(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation)).ToString("0.#####", CultureInfo.InvariantCulture);
+                        MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation, CultureInfo.InvariantCulture) + Convert.ToDouble(item[i].TimeDissociation, CultureInfo.InvariantCulture)).ToString("0.#####", CultureInfo.InvariantCulture);
                         MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation =
-                            Math.Round(Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation), ControlDecimalNumber(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation)).ToString("0.#####", CultureInfo.InvariantCulture);
+                            Math.Round(Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation, CultureInfo.InvariantCulture), ControlDecimalNumber(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation)).ToString("0.#####", CultureInfo.InvariantCulture);
                     }
 
                     // The flag follows the latest VolumeTotal. A volume of exactly 5000 is not
                     // flagged.
-                    if (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal) > 5000)
+                    if (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal, CultureInfo.InvariantCulture) > 5000)
                     {
                         MainViewModel.VMProject.ProjectSelection.SelectedKineticAssay.IsVolumeOver5000 = true;
                     }
@@ -236,29 +236,29 @@ namespace Build.Pages
                     }
 
 
-                    MainViewModel.VMProject.ProjectSelection.SelectedAssay.AosTotal = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.AosTotal) + Convert.ToDouble(item[i].Aos)).ToString("0.0E+00", CultureInfo.InvariantCulture);
-                    MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal) + Convert.ToDouble(item[i].Mass)).ToString("0.0E+00", CultureInfo.InvariantCulture);
+                    MainViewModel.VMProject.ProjectSelection.SelectedAssay.AosTotal = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.AosTotal, CultureInfo.InvariantCulture) + Convert.ToDouble(item[i].Aos, CultureInfo.InvariantCulture)).ToString("0.0E+00", CultureInfo.InvariantCulture);
+                    MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal, CultureInfo.InvariantCulture) + Convert.ToDouble(item[i].Mass, CultureInfo.InvariantCulture)).ToString("0.0E+00", CultureInfo.InvariantCulture);
 
                     if (item.Count > 0)
                     {
                         if (MainViewModel.VMProject.ProjectSelection.SelectedKineticAssay.TimeString.Contains("min") ||
-                            !MainViewModel.VMProject.ProjectSelection.SelectedKineticAssay.TimeString.Contains("min") && Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotal) / 60 > 1)
+                            !MainViewModel.VMProject.ProjectSelection.SelectedKineticAssay.TimeString.Contains("min") && Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotal, CultureInfo.InvariantCulture) / 60 > 1)
                         {
                             // TimeTotal is the association total plus the dissociation total as
                             // they stand after this vial. The value left after the last vial is
                             // the one that is kept.
                             MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotal =
-                                (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation) +
+                                (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation, CultureInfo.InvariantCulture) +
                                  Convert.ToDouble(
-                                     MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation)).ToString(
+                                     MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation, CultureInfo.InvariantCulture)).ToString(
                                          "0", CultureInfo.InvariantCulture); 
                         }
                         else
                         {
                             MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotal =
-                                (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation) +
+                                (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation, CultureInfo.InvariantCulture) +
                                  Convert.ToDouble(
-                                     MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation)).ToString(
+                                     MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation, CultureInfo.InvariantCulture)).ToString(
                                          "0.#####", CultureInfo.InvariantCulture);    
                         }
                     }
@@ -276,9 +276,9 @@ namespace Build.Pages
             double volumeDouble;
             double molecularWeight;
             if (MainViewModel.VMProject.ProjectSelection.SelectedAssay.SelectedVialParameters2 != null &&
-                Double.TryParse(MainViewModel.VMProject.ProjectSelection.SelectedAssay.SelectedVialParameters2.Concentration, out concDouble) &&
-                Double.TryParse(MainViewModel.VMProject.ProjectSelection.SelectedAssay.SelectedVialParameters2.Volume, out volumeDouble) &&
-                Double.TryParse(MainViewModel.VMProject.ProjectSelection.SelectedAssay.MolecularWeight, out molecularWeight) == true)
+                Double.TryParse(MainViewModel.VMProject.ProjectSelection.SelectedAssay.SelectedVialParameters2.Concentration, CultureInfo.InvariantCulture, out concDouble) &&
+                Double.TryParse(MainViewModel.VMProject.ProjectSelection.SelectedAssay.SelectedVialParameters2.Volume, CultureInfo.InvariantCulture, out volumeDouble) &&
+                Double.TryParse(MainViewModel.VMProject.ProjectSelection.SelectedAssay.MolecularWeight, CultureInfo.InvariantCulture, out molecularWeight) == true)
             {
                 MainViewModel.VMProject.ProjectSelection.SelectedAssay.SelectedVialParameters2.Aos = ((concDouble * volumeDouble) / 1000000).ToString("0.0E+00", CultureInfo.InvariantCulture);
                 MainViewModel.VMProject.ProjectSelection.SelectedAssay.SelectedVialParameters2.Mass = (((concDouble * volumeDouble) / 1000000) * 1000000 * molecularWeight).ToString("0.0E+00", CultureInfo.InvariantCulture);
@@ -293,14 +293,14 @@ namespace Build.Pages
                 {
                     // Each partial sum is rounded to a whole number before the next Time is added,
                     // so 1.4 and 1.4 give 2, not 3.
-                    MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotal2 = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotal2) + Convert.ToDouble(item[i].Time)).ToString("0", CultureInfo.InvariantCulture);
-                    MainViewModel.VMProject.ProjectSelection.SelectedAssay.AosTotal2 = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.AosTotal2) + Convert.ToDouble(item[i].Aos)).ToString("0.0E+00", CultureInfo.InvariantCulture);
-                    MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal2 = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal2) + Convert.ToDouble(item[i].Mass)).ToString("0.0E+00", CultureInfo.InvariantCulture);
+                    MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotal2 = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotal2, CultureInfo.InvariantCulture) + Convert.ToDouble(item[i].Time, CultureInfo.InvariantCulture)).ToString("0", CultureInfo.InvariantCulture);
+                    MainViewModel.VMProject.ProjectSelection.SelectedAssay.AosTotal2 = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.AosTotal2, CultureInfo.InvariantCulture) + Convert.ToDouble(item[i].Aos, CultureInfo.InvariantCulture)).ToString("0.0E+00", CultureInfo.InvariantCulture);
+                    MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal2 = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal2, CultureInfo.InvariantCulture) + Convert.ToDouble(item[i].Mass, CultureInfo.InvariantCulture)).ToString("0.0E+00", CultureInfo.InvariantCulture);
                 }
 
                 // 4320 is 3 × 24 × 60, so Time values are read as minutes. Exactly 4320 does not
                 // set the flag.
-                if (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotal2) > 4320)
+                if (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotal2, CultureInfo.InvariantCulture) > 4320)
                 {
                     MainViewModel.VMProject.ProjectSelection.SelectedKineticAssay.IsTimeOver3Days = true;
                 }

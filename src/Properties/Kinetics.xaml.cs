@@ -532,7 +532,7 @@ namespace Build.Pages.Properties
                 // A new value is added only when it is not already in the list and parses as a
                 // number. Text that is already listed goes straight to the volume recalculation
                 // below.
-                if (!MainViewModel.VMProject.ProjectSelection.SelectedAssay.PumpRateCollection.Any(x => x == PumpRateComboBox.Text) && Double.TryParse(PumpRateComboBox.Text, out double newPumpRateValue))
+                if (!MainViewModel.VMProject.ProjectSelection.SelectedAssay.PumpRateCollection.Any(x => x == PumpRateComboBox.Text) && Double.TryParse(PumpRateComboBox.Text, System.Globalization.CultureInfo.InvariantCulture, out double newPumpRateValue))
                 {
                     // 4000 is the highest rate accepted. The list is rebuilt from the fixed
                     // defaults plus the typed value, so an earlier custom entry is dropped and the
@@ -569,7 +569,7 @@ namespace Build.Pages.Properties
                 }
                 // This recalculation runs for any parseable selected rate, whether it came from
                 // the list or was just added or clamped.
-                if (Double.TryParse(MainViewModel.VMProject.ProjectSelection.SelectedAssay.SelectedPumpRate, out double pumpRateValue))
+                if (Double.TryParse(MainViewModel.VMProject.ProjectSelection.SelectedAssay.SelectedPumpRate, System.Globalization.CultureInfo.InvariantCulture, out double pumpRateValue))
                 {
                     // The totals are reset to zero before the loop, because each vial adds its
                     // amount and mass to them.
@@ -580,7 +580,7 @@ namespace Build.Pages.Properties
                     {
                         // Volume is association time times pump rate. A vial whose time does not
                         // parse keeps its previous Volume, and that Volume is still used below.
-                        if (Double.TryParse(ele.TimeAssociation, out double value))
+                        if (Double.TryParse(ele.TimeAssociation, System.Globalization.CultureInfo.InvariantCulture, out double value))
                         {
                             // The volume is shown as a whole number when times are in minutes or
                             // the time exceeds 60. Otherwise it keeps up to five decimals and is
@@ -594,17 +594,21 @@ namespace Build.Pages.Properties
                             else
                             {
                                 ele.Volume = (value * pumpRateValue).ToString("0.#####", System.Globalization.CultureInfo.InvariantCulture);
-                                ele.Volume = Math.Round(Convert.ToDouble(ele.Volume), ControlDecimalNumber(ele.Volume)).ToString("0.#####", System.Globalization.CultureInfo.InvariantCulture);
+                                ele.Volume = Math.Round(Convert.ToDouble(ele.Volume, System.Globalization.CultureInfo.InvariantCulture), ControlDecimalNumber(ele.Volume)).ToString("0.#####", System.Globalization.CultureInfo.InvariantCulture);
                             }
                         }
                         // The volume is divided by 1E6 and multiplied by the concentration to give
                         // the amount. For example, 100 times 1E-6 divided by 1E6 gives 1.0E-10.
-                        ele.Aos = ((Convert.ToDouble(ele.Volume) / 1E06) * Convert.ToDouble(ele.Concentration)).ToString("0.0E+00", System.Globalization.CultureInfo.InvariantCulture);
+                        ele.Aos = ((Convert.ToDouble(ele.Volume, System.Globalization.CultureInfo.InvariantCulture) / 1E06) * Convert.ToDouble(ele.Concentration, System.Globalization.CultureInfo.InvariantCulture)).ToString("0.0E+00", System.Globalization.CultureInfo.InvariantCulture);
                         // The mass is that amount times the molecular weight times 1E6. For
                         // example, a volume of 100, a concentration of 1E-6 and a weight of 50000
                         // give 5.0E+00. The same factor is used in MolecularWeight_OnTextChanged
-                        // as 1E3 times 1E3.
-                        ele.Mass = ((Convert.ToDouble(ele.Volume) / 1E06) * Convert.ToDouble(ele.Concentration) * Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.MolecularWeight) * 1E6).ToString("0.0E+00", System.Globalization.CultureInfo.InvariantCulture);
+                        // as 1E3 times 1E3. A weight that does not parse keeps the old mass,
+                        // which is still added to the total, as in that handler.
+                        if (Double.TryParse(MainViewModel.VMProject.ProjectSelection.SelectedAssay.MolecularWeight, System.Globalization.CultureInfo.InvariantCulture, out double molecularWeight))
+                        {
+                            ele.Mass = ((Convert.ToDouble(ele.Volume, System.Globalization.CultureInfo.InvariantCulture) / 1E06) * Convert.ToDouble(ele.Concentration, System.Globalization.CultureInfo.InvariantCulture) * molecularWeight * 1E6).ToString("0.0E+00", System.Globalization.CultureInfo.InvariantCulture);
+                        }
 
                         // The total volume is the volume of the vial with the highest
                         // concentration, not the sum over all vials. On a tie, the first such vial
@@ -612,25 +616,25 @@ namespace Build.Pages.Properties
                         // loop over the same list.
                         if (MainViewModel.VMProject.ProjectSelection.SelectedKineticAssay.TimeString.Contains("min") || (!MainViewModel.VMProject.ProjectSelection.SelectedKineticAssay.TimeString.Contains("min") && value / 60 > 1))
                         {
-                            double maxConc = MainViewModel.VMProject.ProjectSelection.SelectedAssay.VialParameters.Max(x => Convert.ToDouble(x.Concentration));
+                            double maxConc = MainViewModel.VMProject.ProjectSelection.SelectedAssay.VialParameters.Max(x => Convert.ToDouble(x.Concentration, System.Globalization.CultureInfo.InvariantCulture));
                             MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal = Convert.ToDouble(
                                 MainViewModel.VMProject.ProjectSelection.SelectedAssay.VialParameters.Where(y => Convert.ToDouble(y.Concentration) == maxConc)
                                     .Select(x => x.Volume)
-                                    .First()).ToString("0", System.Globalization.CultureInfo.InvariantCulture);
+                                    .First(), System.Globalization.CultureInfo.InvariantCulture).ToString("0", System.Globalization.CultureInfo.InvariantCulture);
                         }
                         else
                         {
-                            double maxConc = MainViewModel.VMProject.ProjectSelection.SelectedAssay.VialParameters.Max(x => Convert.ToDouble(x.Concentration));
+                            double maxConc = MainViewModel.VMProject.ProjectSelection.SelectedAssay.VialParameters.Max(x => Convert.ToDouble(x.Concentration, System.Globalization.CultureInfo.InvariantCulture));
                             MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal = Convert.ToDouble(
                                 MainViewModel.VMProject.ProjectSelection.SelectedAssay.VialParameters.Where(y => Convert.ToDouble(y.Concentration) == maxConc)
                                     .Select(x => x.Volume)
-                                    .First()).ToString("0.#####", System.Globalization.CultureInfo.InvariantCulture);
-                            MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal = Math.Round(Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal), ControlDecimalNumber(MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal)).ToString("0.#####", System.Globalization.CultureInfo.InvariantCulture);
+                                    .First(), System.Globalization.CultureInfo.InvariantCulture).ToString("0.#####", System.Globalization.CultureInfo.InvariantCulture);
+                            MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal = Math.Round(Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal, System.Globalization.CultureInfo.InvariantCulture), ControlDecimalNumber(MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal)).ToString("0.#####", System.Globalization.CultureInfo.InvariantCulture);
                         }
 
                         // 5000 is the threshold for the over-volume flag. It is re-evaluated on
                         // every pass, so the last vial's pass decides it.
-                        if (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal) > 5000)
+                        if (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal, System.Globalization.CultureInfo.InvariantCulture) > 5000)
                         {
                             MainViewModel.VMProject.ProjectSelection.SelectedKineticAssay.IsVolumeOver5000 = true;
                         }
@@ -640,8 +644,8 @@ namespace Build.Pages.Properties
                         }
                         // The amount and mass totals are accumulated through strings in "0.0E+00"
                         // format. Each step therefore keeps only two significant digits.
-                        MainViewModel.VMProject.ProjectSelection.SelectedAssay.AosTotal = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.AosTotal) + Convert.ToDouble(ele.Aos)).ToString("0.0E+00", System.Globalization.CultureInfo.InvariantCulture);
-                        MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal) + Convert.ToDouble(ele.Mass)).ToString("0.0E+00", System.Globalization.CultureInfo.InvariantCulture);
+                        MainViewModel.VMProject.ProjectSelection.SelectedAssay.AosTotal = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.AosTotal, System.Globalization.CultureInfo.InvariantCulture) + Convert.ToDouble(ele.Aos, System.Globalization.CultureInfo.InvariantCulture)).ToString("0.0E+00", System.Globalization.CultureInfo.InvariantCulture);
+                        MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal, System.Globalization.CultureInfo.InvariantCulture) + Convert.ToDouble(ele.Mass, System.Globalization.CultureInfo.InvariantCulture)).ToString("0.0E+00", System.Globalization.CultureInfo.InvariantCulture);
                     }
                 }
 
@@ -655,7 +659,7 @@ namespace Build.Pages.Properties
         /// </summary>
         private void MolecularWeight_OnTextChanged(object sender, TextChangedEventArgs e)
         {
-            if (MainViewModel.VMProject.ProjectSelection.SelectedAssay != null && double.TryParse(MainViewModel.VMProject.ProjectSelection.SelectedAssay.MolecularWeight, out var x))
+            if (MainViewModel.VMProject.ProjectSelection.SelectedAssay != null && double.TryParse(MainViewModel.VMProject.ProjectSelection.SelectedAssay.MolecularWeight, System.Globalization.CultureInfo.InvariantCulture, out var x))
             {
                 MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal = "0";
                 MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal2 = "0";
@@ -663,21 +667,21 @@ namespace Build.Pages.Properties
                 {
                     // A vial whose volume or concentration does not parse keeps its old mass, but
                     // that old mass is still added to the total.
-                    if (Double.TryParse(ele.Volume, out var vol) && Double.TryParse(ele.Concentration, out var conc))
+                    if (Double.TryParse(ele.Volume, System.Globalization.CultureInfo.InvariantCulture, out var vol) && Double.TryParse(ele.Concentration, System.Globalization.CultureInfo.InvariantCulture, out var conc))
                     {
                         // The factors 1E3 times 1E3 equal the 1E6 used in the pump rate handler,
                         // so both paths give the same mass for the same inputs.
                         ele.Mass = ((vol / 1E6) * conc * 1E3 * x * 1E3).ToString("0.0E+00", System.Globalization.CultureInfo.InvariantCulture);
                     }
-                    MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal) + Convert.ToDouble(ele.Mass)).ToString("0.0E+00", System.Globalization.CultureInfo.InvariantCulture);
+                    MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal, System.Globalization.CultureInfo.InvariantCulture) + Convert.ToDouble(ele.Mass, System.Globalization.CultureInfo.InvariantCulture)).ToString("0.0E+00", System.Globalization.CultureInfo.InvariantCulture);
                 }
                 foreach (var ele in MainViewModel.VMProject.ProjectSelection.SelectedAssay.VialParameters2)
                 {
-                    if (Double.TryParse(ele.Volume, out var vol) && Double.TryParse(ele.Concentration, out var conc))
+                    if (Double.TryParse(ele.Volume, System.Globalization.CultureInfo.InvariantCulture, out var vol) && Double.TryParse(ele.Concentration, System.Globalization.CultureInfo.InvariantCulture, out var conc))
                     {
                         ele.Mass = ((vol / 1E6) * conc * 1E3 * x * 1E3).ToString("0.0E+00", System.Globalization.CultureInfo.InvariantCulture);
                     }
-                    MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal2 = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal2) + Convert.ToDouble(ele.Mass)).ToString("0.0E+00", System.Globalization.CultureInfo.InvariantCulture);
+                    MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal2 = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal2, System.Globalization.CultureInfo.InvariantCulture) + Convert.ToDouble(ele.Mass, System.Globalization.CultureInfo.InvariantCulture)).ToString("0.0E+00", System.Globalization.CultureInfo.InvariantCulture);
                 }
             }
         }
@@ -763,7 +767,7 @@ namespace Build.Pages.Properties
             {   //falls eine neue pumpenrate eingegeben wird, muss sie der pumpenrateliste hinzugefügt werden
                 // Same list and limit rules as PumpRateComboBox_OnSelectionChanged, but applied to
                 // the second list and the second selected rate.
-                if (!MainViewModel.VMProject.ProjectSelection.SelectedAssay.PumpRateCollection2.Any(x => x == PumpRateComboBox2.Text) && Double.TryParse(PumpRateComboBox2.Text, out double newPumpRateValue))
+                if (!MainViewModel.VMProject.ProjectSelection.SelectedAssay.PumpRateCollection2.Any(x => x == PumpRateComboBox2.Text) && Double.TryParse(PumpRateComboBox2.Text, System.Globalization.CultureInfo.InvariantCulture, out double newPumpRateValue))
                 {
                     if (newPumpRateValue <= 4000)
                     {
@@ -793,23 +797,26 @@ namespace Build.Pages.Properties
                         ModernDialog.ShowMessage(infotext, caption, btnsave);
                     }
                 }
-                if (Double.TryParse(MainViewModel.VMProject.ProjectSelection.SelectedAssay.SelectedPumpRate2, out var pumpRateValue))
+                if (Double.TryParse(MainViewModel.VMProject.ProjectSelection.SelectedAssay.SelectedPumpRate2, System.Globalization.CultureInfo.InvariantCulture, out var pumpRateValue))
                 {
                     // Every titration vial gets the same volume, which is the pump rate times
                     // TimeTotal2. The total is that single volume, not a sum. For example, 50
                     // times 120 gives 6000.
-                    MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal2 = (pumpRateValue * Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotal2)).ToString("0", System.Globalization.CultureInfo.InvariantCulture);
+                    MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal2 = (pumpRateValue * Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotal2, System.Globalization.CultureInfo.InvariantCulture)).ToString("0", System.Globalization.CultureInfo.InvariantCulture);
                     MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal2 = "0";
                     MainViewModel.VMProject.ProjectSelection.SelectedAssay.AosTotal2 = "0";
                     foreach (var ele in MainViewModel.VMProject.ProjectSelection.SelectedAssay.VialParameters2)
                     {
-                        ele.Volume = (pumpRateValue * Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotal2)).ToString("0", System.Globalization.CultureInfo.InvariantCulture);
+                        ele.Volume = (pumpRateValue * Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotal2, System.Globalization.CultureInfo.InvariantCulture)).ToString("0", System.Globalization.CultureInfo.InvariantCulture);
                         // The amount and mass use the same factors as the first list. The totals
                         // are accumulated in "0.0E+00" strings and keep two significant digits.
-                        ele.Aos = ((Convert.ToDouble(ele.Volume) / 1E06) * Convert.ToDouble(ele.Concentration)).ToString("0.0E+00", System.Globalization.CultureInfo.InvariantCulture);
-                        ele.Mass = ((Convert.ToDouble(ele.Volume) / 1E06) * Convert.ToDouble(ele.Concentration) * 1E3 * Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.MolecularWeight) * 1E3).ToString("0.0E+00", System.Globalization.CultureInfo.InvariantCulture);
-                        MainViewModel.VMProject.ProjectSelection.SelectedAssay.AosTotal2 = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.AosTotal2) + Convert.ToDouble(ele.Aos)).ToString("0.0E+00", System.Globalization.CultureInfo.InvariantCulture);
-                        MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal2 = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal2) + Convert.ToDouble(ele.Mass)).ToString("0.0E+00", System.Globalization.CultureInfo.InvariantCulture);
+                        ele.Aos = ((Convert.ToDouble(ele.Volume, System.Globalization.CultureInfo.InvariantCulture) / 1E06) * Convert.ToDouble(ele.Concentration, System.Globalization.CultureInfo.InvariantCulture)).ToString("0.0E+00", System.Globalization.CultureInfo.InvariantCulture);
+                        if (Double.TryParse(MainViewModel.VMProject.ProjectSelection.SelectedAssay.MolecularWeight, System.Globalization.CultureInfo.InvariantCulture, out double molecularWeight))
+                        {
+                            ele.Mass = ((Convert.ToDouble(ele.Volume, System.Globalization.CultureInfo.InvariantCulture) / 1E06) * Convert.ToDouble(ele.Concentration, System.Globalization.CultureInfo.InvariantCulture) * 1E3 * molecularWeight * 1E3).ToString("0.0E+00", System.Globalization.CultureInfo.InvariantCulture);
+                        }
+                        MainViewModel.VMProject.ProjectSelection.SelectedAssay.AosTotal2 = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.AosTotal2, System.Globalization.CultureInfo.InvariantCulture) + Convert.ToDouble(ele.Aos, System.Globalization.CultureInfo.InvariantCulture)).ToString("0.0E+00", System.Globalization.CultureInfo.InvariantCulture);
+                        MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal2 = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal2, System.Globalization.CultureInfo.InvariantCulture) + Convert.ToDouble(ele.Mass, System.Globalization.CultureInfo.InvariantCulture)).ToString("0.0E+00", System.Globalization.CultureInfo.InvariantCulture);
                     }
                 }
 
