@@ -111,7 +111,7 @@ namespace Build.Pages
                         var maxConc = item.Max(x => Convert.ToDouble(x.Concentration, CultureInfo.InvariantCulture));
                         MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal =
                             Convert.ToDouble(
-                                item.Where(y => Convert.ToDouble(y.Concentration) == maxConc).Select(x => x.Volume)
+                                item.Where(y => Convert.ToDouble(y.Concentration, CultureInfo.InvariantCulture) == maxConc).Select(x => x.Volume)
                                     .First(), CultureInfo.InvariantCulture).ToString("0.#####", CultureInfo.InvariantCulture);
                         // Rounds at the position of the first non-zero decimal. "2.0047" becomes
                         // 2.005 and "3.27" becomes 3.3.
@@ -142,7 +142,7 @@ namespace Build.Pages
                         var maxConc = item.Max(x => Convert.ToDouble(x.Concentration, CultureInfo.InvariantCulture));
                         MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal =
                             Convert.ToDouble(
-                                item.Where(y => Convert.ToDouble(y.Concentration) == maxConc).Select(x => x.Volume)
+                                item.Where(y => Convert.ToDouble(y.Concentration, CultureInfo.InvariantCulture) == maxConc).Select(x => x.Volume)
                                     .First(), CultureInfo.InvariantCulture).ToString("0", CultureInfo.InvariantCulture);
                     }
                     else
@@ -156,7 +156,7 @@ namespace Build.Pages
                         var maxConc = item.Max(x => Convert.ToDouble(x.Concentration, CultureInfo.InvariantCulture));
                         MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal =
                             Convert.ToDouble(
-                                item.Where(y => Convert.ToDouble(y.Concentration) == maxConc).Select(x => x.Volume)
+                                item.Where(y => Convert.ToDouble(y.Concentration, CultureInfo.InvariantCulture) == maxConc).Select(x => x.Volume)
                                     .First(), CultureInfo.InvariantCulture).ToString("0.#####", CultureInfo.InvariantCulture);
                         MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal =
                             Math.Round(Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal, CultureInfo.InvariantCulture), ControlDecimalNumber(MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal)).ToString("0.#####", CultureInfo.InvariantCulture);
@@ -200,7 +200,7 @@ namespace Build.Pages
                         var maxConc = item.Max(x => Convert.ToDouble(x.Concentration, CultureInfo.InvariantCulture));
                         MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal =
                             Convert.ToDouble(
-                                item.Where(y => Convert.ToDouble(y.Concentration) == maxConc).Select(x => x.Volume)
+                                item.Where(y => Convert.ToDouble(y.Concentration, CultureInfo.InvariantCulture) == maxConc).Select(x => x.Volume)
                                     .First(), CultureInfo.InvariantCulture).ToString("0", CultureInfo.InvariantCulture);
 
                         MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation, CultureInfo.InvariantCulture) + Convert.ToDouble(item[i].TimeAssociation, CultureInfo.InvariantCulture)).ToString("0", CultureInfo.InvariantCulture);
@@ -211,7 +211,7 @@ namespace Build.Pages
                         var maxConc = item.Max(x => Convert.ToDouble(x.Concentration, CultureInfo.InvariantCulture));
                         MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal =
                             Convert.ToDouble(
-                                item.Where(y => Convert.ToDouble(y.Concentration) == maxConc).Select(x => x.Volume)
+                                item.Where(y => Convert.ToDouble(y.Concentration, CultureInfo.InvariantCulture) == maxConc).Select(x => x.Volume)
                                     .First(), CultureInfo.InvariantCulture).ToString("0.#####", CultureInfo.InvariantCulture);
                         MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal =
                             Math.Round(Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal, CultureInfo.InvariantCulture), ControlDecimalNumber(MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal)).ToString("0.#####", CultureInfo.InvariantCulture);

@@ -618,7 +618,7 @@ namespace Build.Pages.Properties
                         {
                             double maxConc = MainViewModel.VMProject.ProjectSelection.SelectedAssay.VialParameters.Max(x => Convert.ToDouble(x.Concentration, System.Globalization.CultureInfo.InvariantCulture));
                             MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal = Convert.ToDouble(
-                                MainViewModel.VMProject.ProjectSelection.SelectedAssay.VialParameters.Where(y => Convert.ToDouble(y.Concentration) == maxConc)
+                                MainViewModel.VMProject.ProjectSelection.SelectedAssay.VialParameters.Where(y => Convert.ToDouble(y.Concentration, System.Globalization.CultureInfo.InvariantCulture) == maxConc)
                                     .Select(x => x.Volume)
                                     .First(), System.Globalization.CultureInfo.InvariantCulture).ToString("0", System.Globalization.CultureInfo.InvariantCulture);
                         }
@@ -626,7 +626,7 @@ namespace Build.Pages.Properties
                         {
                             double maxConc = MainViewModel.VMProject.ProjectSelection.SelectedAssay.VialParameters.Max(x => Convert.ToDouble(x.Concentration, System.Globalization.CultureInfo.InvariantCulture));
                             MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal = Convert.ToDouble(
-                                MainViewModel.VMProject.ProjectSelection.SelectedAssay.VialParameters.Where(y => Convert.ToDouble(y.Concentration) == maxConc)
+                                MainViewModel.VMProject.ProjectSelection.SelectedAssay.VialParameters.Where(y => Convert.ToDouble(y.Concentration, System.Globalization.CultureInfo.InvariantCulture) == maxConc)
                                     .Select(x => x.Volume)
                                     .First(), System.Globalization.CultureInfo.InvariantCulture).ToString("0.#####", System.Globalization.CultureInfo.InvariantCulture);
                             MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal = Math.Round(Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal, System.Globalization.CultureInfo.InvariantCulture), ControlDecimalNumber(MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal)).ToString("0.#####", System.Globalization.CultureInfo.InvariantCulture);
