@@ -70,7 +70,7 @@ namespace Build.Pages
             if (MainViewModel.VMProject.ProjectSelection.SelectedAssay.SelectedVialParameters != null &&
                 Double.TryParse(MainViewModel.VMProject.ProjectSelection.SelectedAssay.SelectedVialParameters.Concentration, CultureInfo.InvariantCulture, out concDouble) &&
                 Double.TryParse(MainViewModel.VMProject.ProjectSelection.SelectedAssay.SelectedVialParameters.Volume, CultureInfo.InvariantCulture, out volumeDouble) &&
-                Double.TryParse(MainViewModel.VMProject.ProjectSelection.SelectedAssay.MolecularWeight, CultureInfo.InvariantCulture, out molecularWeight) == true)
+                Double.TryParse(MainViewModel.VMProject.ProjectSelection.SelectedAssay.MolecularWeight, CultureInfo.InvariantCulture, out molecularWeight))
             {
                 // Aos is concentration × volume / 1,000,000, so 10 and 50 give 5.0E-04. The
                 // "0.0E+00" format keeps two significant digits.
@@ -177,7 +177,7 @@ namespace Build.Pages
             if (MainViewModel.VMProject.ProjectSelection.SelectedAssay.SelectedVialParameters != null &&
                 Double.TryParse(MainViewModel.VMProject.ProjectSelection.SelectedAssay.SelectedVialParameters.Concentration, CultureInfo.InvariantCulture, out concDouble) &&
                 Double.TryParse(MainViewModel.VMProject.ProjectSelection.SelectedAssay.SelectedVialParameters.Volume, CultureInfo.InvariantCulture, out volumeDouble) &&
-                Double.TryParse(MainViewModel.VMProject.ProjectSelection.SelectedAssay.MolecularWeight, CultureInfo.InvariantCulture, out molecularWeight) == true)
+                Double.TryParse(MainViewModel.VMProject.ProjectSelection.SelectedAssay.MolecularWeight, CultureInfo.InvariantCulture, out molecularWeight))
             {
                 MainViewModel.VMProject.ProjectSelection.SelectedAssay.SelectedVialParameters.Aos = ((volumeDouble / 1000000) * concDouble).ToString("0.0E+00", CultureInfo.InvariantCulture);
                 // Gives the same values as the concentration handler, using 1000 × 1000 in place
@@ -278,7 +278,7 @@ namespace Build.Pages
             if (MainViewModel.VMProject.ProjectSelection.SelectedAssay.SelectedVialParameters2 != null &&
                 Double.TryParse(MainViewModel.VMProject.ProjectSelection.SelectedAssay.SelectedVialParameters2.Concentration, CultureInfo.InvariantCulture, out concDouble) &&
                 Double.TryParse(MainViewModel.VMProject.ProjectSelection.SelectedAssay.SelectedVialParameters2.Volume, CultureInfo.InvariantCulture, out volumeDouble) &&
-                Double.TryParse(MainViewModel.VMProject.ProjectSelection.SelectedAssay.MolecularWeight, CultureInfo.InvariantCulture, out molecularWeight) == true)
+                Double.TryParse(MainViewModel.VMProject.ProjectSelection.SelectedAssay.MolecularWeight, CultureInfo.InvariantCulture, out molecularWeight))
             {
                 MainViewModel.VMProject.ProjectSelection.SelectedAssay.SelectedVialParameters2.Aos = ((concDouble * volumeDouble) / 1000000).ToString("0.0E+00", CultureInfo.InvariantCulture);
                 MainViewModel.VMProject.ProjectSelection.SelectedAssay.SelectedVialParameters2.Mass = (((concDouble * volumeDouble) / 1000000) * 1000000 * molecularWeight).ToString("0.0E+00", CultureInfo.InvariantCulture);
