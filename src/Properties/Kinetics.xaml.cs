@@ -659,7 +659,7 @@ namespace Build.Pages.Properties
         /// </summary>
         private void MolecularWeight_OnTextChanged(object sender, TextChangedEventArgs e)
         {
-            if (MainViewModel.VMProject.ProjectSelection.SelectedAssay != null && double.TryParse(MainViewModel.VMProject.ProjectSelection.SelectedAssay.MolecularWeight, System.Globalization.CultureInfo.InvariantCulture, out var x))
+            if (MainViewModel.VMProject.ProjectSelection.SelectedAssay != null && double.TryParse(MainViewModel.VMProject.ProjectSelection.SelectedAssay.MolecularWeight, System.Globalization.CultureInfo.InvariantCulture, out var molecularWeight))
             {
                 MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal = "0";
                 MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal2 = "0";
@@ -671,7 +671,7 @@ namespace Build.Pages.Properties
                     {
                         // The factors 1E3 times 1E3 equal the 1E6 used in the pump rate handler,
                         // so both paths give the same mass for the same inputs.
-                        ele.Mass = ((vol / 1E6) * conc * 1E3 * x * 1E3).ToString("0.0E+00", System.Globalization.CultureInfo.InvariantCulture);
+                        ele.Mass = ((vol / 1E6) * conc * 1E3 * molecularWeight * 1E3).ToString("0.0E+00", System.Globalization.CultureInfo.InvariantCulture);
                     }
                     MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal, System.Globalization.CultureInfo.InvariantCulture) + Convert.ToDouble(ele.Mass, System.Globalization.CultureInfo.InvariantCulture)).ToString("0.0E+00", System.Globalization.CultureInfo.InvariantCulture);
                 }
@@ -679,7 +679,7 @@ namespace Build.Pages.Properties
                 {
                     if (Double.TryParse(ele.Volume, System.Globalization.CultureInfo.InvariantCulture, out var vol) && Double.TryParse(ele.Concentration, System.Globalization.CultureInfo.InvariantCulture, out var conc))
                     {
-                        ele.Mass = ((vol / 1E6) * conc * 1E3 * x * 1E3).ToString("0.0E+00", System.Globalization.CultureInfo.InvariantCulture);
+                        ele.Mass = ((vol / 1E6) * conc * 1E3 * molecularWeight * 1E3).ToString("0.0E+00", System.Globalization.CultureInfo.InvariantCulture);
                     }
                     MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal2 = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal2, System.Globalization.CultureInfo.InvariantCulture) + Convert.ToDouble(ele.Mass, System.Globalization.CultureInfo.InvariantCulture)).ToString("0.0E+00", System.Globalization.CultureInfo.InvariantCulture);
                 }
