@@ -721,13 +721,13 @@ namespace Build.Pages.Properties
         private int ControlDecimalNumber(string numberString)
         {
             //Control decimal number
-            int a = 0;
+            int count = 0;
             bool afterDecPoint = false;
             for (int j = 0; j < numberString.Length; j++)
             {
                 if (afterDecPoint)
                 {
-                    a++;
+                    count++;
                 }
                 if (afterDecPoint && numberString[j] != '0')
                 {
@@ -738,7 +738,7 @@ namespace Build.Pages.Properties
                     afterDecPoint = true;
                 }
             }
-            return a;
+            return count;
         }
 
         /// <summary>
