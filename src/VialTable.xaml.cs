@@ -90,8 +90,8 @@ namespace Build.Pages
                 MainViewModel.VMProject.ProjectSelection.SelectedAssay.AosTotal = "0";
                 MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal = "0";
 
-                ObservableCollection<VialParametersItem> item = MainViewModel.VMProject.ProjectSelection.SelectedAssay.VialParameters;
-                for (int i = 0; i < item.Count; i++)
+                ObservableCollection<VialParametersItem> vials = MainViewModel.VMProject.ProjectSelection.SelectedAssay.VialParameters;
+                for (int i = 0; i < vials.Count; i++)
                 {
                     // When TimeString contains "min", the time totals are kept as whole numbers.
                     // Otherwise they keep up to five decimals and are rounded through
@@ -100,38 +100,38 @@ namespace Build.Pages
                     if (MainViewModel.VMProject.ProjectSelection.SelectedKineticAssay.TimeString.Contains("min") ||
                         !MainViewModel.VMProject.ProjectSelection.SelectedKineticAssay.TimeString.Contains("min") && Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotal, CultureInfo.InvariantCulture)/60 > 1)
                     {
-                        MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation, CultureInfo.InvariantCulture) + Convert.ToDouble(item[i].TimeAssociation, CultureInfo.InvariantCulture)).ToString("0", CultureInfo.InvariantCulture);
-                        MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation, CultureInfo.InvariantCulture) + Convert.ToDouble(item[i].TimeDissociation, CultureInfo.InvariantCulture)).ToString("0", CultureInfo.InvariantCulture);               
+                        MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation, CultureInfo.InvariantCulture) + Convert.ToDouble(vials[i].TimeAssociation, CultureInfo.InvariantCulture)).ToString("0", CultureInfo.InvariantCulture);
+                        MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation, CultureInfo.InvariantCulture) + Convert.ToDouble(vials[i].TimeDissociation, CultureInfo.InvariantCulture)).ToString("0", CultureInfo.InvariantCulture);               
                     }
                     else
                     {
                         // VolumeTotal is not a sum. It is the volume of the vial with the highest
                         // concentration, and on a tie First takes the earliest of those vials in
                         // list order.
-                        var maxConc = item.Max(x => Convert.ToDouble(x.Concentration, CultureInfo.InvariantCulture));
+                        var maxConc = vials.Max(x => Convert.ToDouble(x.Concentration, CultureInfo.InvariantCulture));
                         MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal =
                             Convert.ToDouble(
-                                item.Where(y => Convert.ToDouble(y.Concentration, CultureInfo.InvariantCulture) == maxConc).Select(x => x.Volume)
+                                vials.Where(y => Convert.ToDouble(y.Concentration, CultureInfo.InvariantCulture) == maxConc).Select(x => x.Volume)
                                     .First(), CultureInfo.InvariantCulture).ToString("0.#####", CultureInfo.InvariantCulture);
                         // Rounds at the position of the first non-zero decimal. "2.0047" becomes
                         // 2.005 and "3.27" becomes 3.3.
                         MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal =
                             Math.Round(Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal, CultureInfo.InvariantCulture), ControlDecimalNumber(MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal)).ToString("0.#####", CultureInfo.InvariantCulture);
 
-                        MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation, CultureInfo.InvariantCulture) + Convert.ToDouble(item[i].TimeAssociation, CultureInfo.InvariantCulture)).ToString("0.#####", CultureInfo.InvariantCulture);
+                        MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation, CultureInfo.InvariantCulture) + Convert.ToDouble(vials[i].TimeAssociation, CultureInfo.InvariantCulture)).ToString("0.#####", CultureInfo.InvariantCulture);
                         MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation =
                             Math.Round(Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation, CultureInfo.InvariantCulture), ControlDecimalNumber(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation)).ToString("0.#####", CultureInfo.InvariantCulture);
-                        MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation, CultureInfo.InvariantCulture) + Convert.ToDouble(item[i].TimeDissociation, CultureInfo.InvariantCulture)).ToString("0.#####", CultureInfo.InvariantCulture);
+                        MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation, CultureInfo.InvariantCulture) + Convert.ToDouble(vials[i].TimeDissociation, CultureInfo.InvariantCulture)).ToString("0.#####", CultureInfo.InvariantCulture);
                         MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation =
                             Math.Round(Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation, CultureInfo.InvariantCulture), ControlDecimalNumber(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation)).ToString("0.#####", CultureInfo.InvariantCulture);
                     }
-                    MainViewModel.VMProject.ProjectSelection.SelectedAssay.AosTotal = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.AosTotal, CultureInfo.InvariantCulture) + Convert.ToDouble(item[i].Aos, CultureInfo.InvariantCulture)).ToString("0.0E+00", CultureInfo.InvariantCulture);
-                    MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal, CultureInfo.InvariantCulture) + Convert.ToDouble(item[i].Mass, CultureInfo.InvariantCulture)).ToString("0.0E+00", CultureInfo.InvariantCulture);
+                    MainViewModel.VMProject.ProjectSelection.SelectedAssay.AosTotal = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.AosTotal, CultureInfo.InvariantCulture) + Convert.ToDouble(vials[i].Aos, CultureInfo.InvariantCulture)).ToString("0.0E+00", CultureInfo.InvariantCulture);
+                    MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal, CultureInfo.InvariantCulture) + Convert.ToDouble(vials[i].Mass, CultureInfo.InvariantCulture)).ToString("0.0E+00", CultureInfo.InvariantCulture);
                 }
 
                 // Guards the Max calls below, which throw InvalidOperationException on an empty
                 // list.
-                if (item.Count > 0)
+                if (vials.Count > 0)
                 {
                     if (MainViewModel.VMProject.ProjectSelection.SelectedKineticAssay.TimeString.Contains("min") ||
                         !MainViewModel.VMProject.ProjectSelection.SelectedKineticAssay.TimeString.Contains("min") && Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotal, CultureInfo.InvariantCulture) / 60 > 1)
@@ -139,10 +139,10 @@ namespace Build.Pages
                         MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotal = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation, CultureInfo.InvariantCulture) +
                              Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation, CultureInfo.InvariantCulture)).ToString("0", CultureInfo.InvariantCulture);
 
-                        var maxConc = item.Max(x => Convert.ToDouble(x.Concentration, CultureInfo.InvariantCulture));
+                        var maxConc = vials.Max(x => Convert.ToDouble(x.Concentration, CultureInfo.InvariantCulture));
                         MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal =
                             Convert.ToDouble(
-                                item.Where(y => Convert.ToDouble(y.Concentration, CultureInfo.InvariantCulture) == maxConc).Select(x => x.Volume)
+                                vials.Where(y => Convert.ToDouble(y.Concentration, CultureInfo.InvariantCulture) == maxConc).Select(x => x.Volume)
                                     .First(), CultureInfo.InvariantCulture).ToString("0", CultureInfo.InvariantCulture);
                     }
                     else
@@ -153,10 +153,10 @@ namespace Build.Pages
                                  MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation, CultureInfo.InvariantCulture)).ToString(
                                      "0.#####", CultureInfo.InvariantCulture);
 
-                        var maxConc = item.Max(x => Convert.ToDouble(x.Concentration, CultureInfo.InvariantCulture));
+                        var maxConc = vials.Max(x => Convert.ToDouble(x.Concentration, CultureInfo.InvariantCulture));
                         MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal =
                             Convert.ToDouble(
-                                item.Where(y => Convert.ToDouble(y.Concentration, CultureInfo.InvariantCulture) == maxConc).Select(x => x.Volume)
+                                vials.Where(y => Convert.ToDouble(y.Concentration, CultureInfo.InvariantCulture) == maxConc).Select(x => x.Volume)
                                     .First(), CultureInfo.InvariantCulture).ToString("0.#####", CultureInfo.InvariantCulture);
                         MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal =
                             Math.Round(Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal, CultureInfo.InvariantCulture), ControlDecimalNumber(MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal)).ToString("0.#####", CultureInfo.InvariantCulture);
@@ -191,35 +191,35 @@ namespace Build.Pages
                 MainViewModel.VMProject.ProjectSelection.SelectedAssay.AosTotal = "0";
                 MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal = "0";
 
-                ObservableCollection<VialParametersItem> item = MainViewModel.VMProject.ProjectSelection.SelectedAssay.VialParameters;
-                for (int i = 0; i < item.Count; i++)
+                ObservableCollection<VialParametersItem> vials = MainViewModel.VMProject.ProjectSelection.SelectedAssay.VialParameters;
+                for (int i = 0; i < vials.Count; i++)
                 {
                     if (MainViewModel.VMProject.ProjectSelection.SelectedKineticAssay.TimeString.Contains("min") ||
                         !MainViewModel.VMProject.ProjectSelection.SelectedKineticAssay.TimeString.Contains("min") && Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotal, CultureInfo.InvariantCulture) / 60 > 1)
                     {
-                        var maxConc = item.Max(x => Convert.ToDouble(x.Concentration, CultureInfo.InvariantCulture));
+                        var maxConc = vials.Max(x => Convert.ToDouble(x.Concentration, CultureInfo.InvariantCulture));
                         MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal =
                             Convert.ToDouble(
-                                item.Where(y => Convert.ToDouble(y.Concentration, CultureInfo.InvariantCulture) == maxConc).Select(x => x.Volume)
+                                vials.Where(y => Convert.ToDouble(y.Concentration, CultureInfo.InvariantCulture) == maxConc).Select(x => x.Volume)
                                     .First(), CultureInfo.InvariantCulture).ToString("0", CultureInfo.InvariantCulture);
 
-                        MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation, CultureInfo.InvariantCulture) + Convert.ToDouble(item[i].TimeAssociation, CultureInfo.InvariantCulture)).ToString("0", CultureInfo.InvariantCulture);
-                        MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation, CultureInfo.InvariantCulture) + Convert.ToDouble(item[i].TimeDissociation, CultureInfo.InvariantCulture)).ToString("0", CultureInfo.InvariantCulture); 
+                        MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation, CultureInfo.InvariantCulture) + Convert.ToDouble(vials[i].TimeAssociation, CultureInfo.InvariantCulture)).ToString("0", CultureInfo.InvariantCulture);
+                        MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation, CultureInfo.InvariantCulture) + Convert.ToDouble(vials[i].TimeDissociation, CultureInfo.InvariantCulture)).ToString("0", CultureInfo.InvariantCulture); 
                     }
                     else
                     {
-                        var maxConc = item.Max(x => Convert.ToDouble(x.Concentration, CultureInfo.InvariantCulture));
+                        var maxConc = vials.Max(x => Convert.ToDouble(x.Concentration, CultureInfo.InvariantCulture));
                         MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal =
                             Convert.ToDouble(
-                                item.Where(y => Convert.ToDouble(y.Concentration, CultureInfo.InvariantCulture) == maxConc).Select(x => x.Volume)
+                                vials.Where(y => Convert.ToDouble(y.Concentration, CultureInfo.InvariantCulture) == maxConc).Select(x => x.Volume)
                                     .First(), CultureInfo.InvariantCulture).ToString("0.#####", CultureInfo.InvariantCulture);
                         MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal =
                             Math.Round(Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal, CultureInfo.InvariantCulture), ControlDecimalNumber(MainViewModel.VMProject.ProjectSelection.SelectedAssay.VolumeTotal)).ToString("0.#####", CultureInfo.InvariantCulture);
 
-                        MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation, CultureInfo.InvariantCulture) + Convert.ToDouble(item[i].TimeAssociation, CultureInfo.InvariantCulture)).ToString("0.#####", CultureInfo.InvariantCulture);
+                        MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation, CultureInfo.InvariantCulture) + Convert.ToDouble(vials[i].TimeAssociation, CultureInfo.InvariantCulture)).ToString("0.#####", CultureInfo.InvariantCulture);
                         MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation =
                             Math.Round(Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation, CultureInfo.InvariantCulture), ControlDecimalNumber(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalAssociation)).ToString("0.#####", CultureInfo.InvariantCulture);
-                        MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation, CultureInfo.InvariantCulture) + Convert.ToDouble(item[i].TimeDissociation, CultureInfo.InvariantCulture)).ToString("0.#####", CultureInfo.InvariantCulture);
+                        MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation, CultureInfo.InvariantCulture) + Convert.ToDouble(vials[i].TimeDissociation, CultureInfo.InvariantCulture)).ToString("0.#####", CultureInfo.InvariantCulture);
                         MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation =
                             Math.Round(Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation, CultureInfo.InvariantCulture), ControlDecimalNumber(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotalDissociation)).ToString("0.#####", CultureInfo.InvariantCulture);
                     }
@@ -236,10 +236,10 @@ namespace Build.Pages
                     }
 
 
-                    MainViewModel.VMProject.ProjectSelection.SelectedAssay.AosTotal = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.AosTotal, CultureInfo.InvariantCulture) + Convert.ToDouble(item[i].Aos, CultureInfo.InvariantCulture)).ToString("0.0E+00", CultureInfo.InvariantCulture);
-                    MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal, CultureInfo.InvariantCulture) + Convert.ToDouble(item[i].Mass, CultureInfo.InvariantCulture)).ToString("0.0E+00", CultureInfo.InvariantCulture);
+                    MainViewModel.VMProject.ProjectSelection.SelectedAssay.AosTotal = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.AosTotal, CultureInfo.InvariantCulture) + Convert.ToDouble(vials[i].Aos, CultureInfo.InvariantCulture)).ToString("0.0E+00", CultureInfo.InvariantCulture);
+                    MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal, CultureInfo.InvariantCulture) + Convert.ToDouble(vials[i].Mass, CultureInfo.InvariantCulture)).ToString("0.0E+00", CultureInfo.InvariantCulture);
 
-                    if (item.Count > 0)
+                    if (vials.Count > 0)
                     {
                         if (MainViewModel.VMProject.ProjectSelection.SelectedKineticAssay.TimeString.Contains("min") ||
                             !MainViewModel.VMProject.ProjectSelection.SelectedKineticAssay.TimeString.Contains("min") && Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotal, CultureInfo.InvariantCulture) / 60 > 1)
@@ -288,14 +288,14 @@ namespace Build.Pages
                 MainViewModel.VMProject.ProjectSelection.SelectedAssay.AosTotal2 = "0";
                 MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal2 = "0";
 
-                ObservableCollection<VialParametersItem> item = MainViewModel.VMProject.ProjectSelection.SelectedAssay.VialParameters2;
-                for (int i = 0; i < item.Count; i++)
+                ObservableCollection<VialParametersItem> vials = MainViewModel.VMProject.ProjectSelection.SelectedAssay.VialParameters2;
+                for (int i = 0; i < vials.Count; i++)
                 {
                     // Each partial sum is rounded to a whole number before the next Time is added,
                     // so 1.4 and 1.4 give 2, not 3.
-                    MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotal2 = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotal2, CultureInfo.InvariantCulture) + Convert.ToDouble(item[i].Time, CultureInfo.InvariantCulture)).ToString("0", CultureInfo.InvariantCulture);
-                    MainViewModel.VMProject.ProjectSelection.SelectedAssay.AosTotal2 = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.AosTotal2, CultureInfo.InvariantCulture) + Convert.ToDouble(item[i].Aos, CultureInfo.InvariantCulture)).ToString("0.0E+00", CultureInfo.InvariantCulture);
-                    MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal2 = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal2, CultureInfo.InvariantCulture) + Convert.ToDouble(item[i].Mass, CultureInfo.InvariantCulture)).ToString("0.0E+00", CultureInfo.InvariantCulture);
+                    MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotal2 = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.TimeTotal2, CultureInfo.InvariantCulture) + Convert.ToDouble(vials[i].Time, CultureInfo.InvariantCulture)).ToString("0", CultureInfo.InvariantCulture);
+                    MainViewModel.VMProject.ProjectSelection.SelectedAssay.AosTotal2 = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.AosTotal2, CultureInfo.InvariantCulture) + Convert.ToDouble(vials[i].Aos, CultureInfo.InvariantCulture)).ToString("0.0E+00", CultureInfo.InvariantCulture);
+                    MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal2 = (Convert.ToDouble(MainViewModel.VMProject.ProjectSelection.SelectedAssay.MassTotal2, CultureInfo.InvariantCulture) + Convert.ToDouble(vials[i].Mass, CultureInfo.InvariantCulture)).ToString("0.0E+00", CultureInfo.InvariantCulture);
                 }
 
                 // 4320 is 3 × 24 × 60, so Time values are read as minutes. Exactly 4320 does not
