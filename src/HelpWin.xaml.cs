@@ -40,8 +40,8 @@ namespace Build.Pages
         /// </summary>
         private void BackClicked(object sender, RoutedEventArgs e)
         {
-            string folder = Directory.GetCurrentDirectory()  + @"\HelpFiles\" + @"Home2.html";
-            HelpBrowser.Navigate(new System.Uri("file:///" + folder));
+            string pathToHtmlFile = Directory.GetCurrentDirectory()  + @"\HelpFiles\" + @"Home2.html";
+            HelpBrowser.Navigate(new System.Uri("file:///" + pathToHtmlFile));
         }
     }
 }
