@@ -16,7 +16,6 @@ using FirstFloor.ModernUI.Windows.Controls;
 using Build.ViewModels.Base;
 
 namespace Build.Pages
-#region Speichern
 {
 
 	/// <summary>
@@ -33,5 +32,4 @@ namespace Build.Pages
         }
 
 	}
-#endregion
 }
